@@ -353,6 +353,7 @@ namespace WindowsFormsApplication_AirSet
             this.pictureBox_frmHelp.TabIndex = 78;
             this.pictureBox_frmHelp.TabStop = false;
             this.pictureBox_frmHelp.Visible = false;
+            this.pictureBox_frmHelp.Click += new EventHandler(this.bt_Help_Click);
             //
             // lab_TotalSetNum
             //

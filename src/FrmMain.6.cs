@@ -203,7 +203,7 @@ namespace WindowsFormsApplication_AirSet
                             // the high in 9-10, e.g. 0x2C 0x01 gives 300.
                             ushort c_low = rBuf[8]; c_low <<= 8; c_low += rBuf[7];
                             ushort c_high = rBuf[10]; c_high <<= 8; c_high += rBuf[9];
-                            frmHome.SetIoutRang(c_high, c_low);
+                            frmHome.SetIoutRang(c_low, c_high);
                         }
                         else
                         {
