@@ -31,6 +31,25 @@ namespace DriverProgrammer.Tests
             return main;
         }
 
+        static readonly string Repo = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(Ui).Assembly.Location), "../../../../.."));
+
+        /// <summary>
+        /// Starts the NFC programmer Gen.V2 stand-in behind /dev/ttyUSB0, with a factory tag; it
+        /// keeps its stored profile in profileFile.
+        /// </summary>
+        public static Process StartProgrammerV2(string profileFile)
+        {
+            Process programmer = Process.Start("bash", Repo + "/stubs/NfcProgrammerV2/run.sh " + profileFile);
+            WaitFor(() => File.Exists("/dev/ttyUSB0"), "/dev/ttyUSB0");
+            return programmer;
+        }
+
+        public static void Stop(Process programmer)
+        {
+            Process.Start("kill", programmer.Id.ToString()).WaitForExit();
+            programmer.WaitForExit();
+        }
+
         public static void Close(FrmMain main)
         {
             main.Close();

@@ -1,0 +1,145 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
+using WindowsFormsApplication_AirSet;
+using Xunit;
+
+namespace DriverProgrammer.Tests
+{
+    /// <summary>
+    /// Jobs through the NFC programmer Gen.V2 stand-in on /dev/ttyUSB0 (the mode at start).
+    /// </summary>
+    public class ProgrammerV2Tests : IDisposable
+    {
+        readonly string profileFile = Path.GetTempFileName();
+        readonly Process programmer;
+        readonly FrmMain main;
+
+        public ProgrammerV2Tests()
+        {
+            programmer = Ui.StartProgrammerV2(profileFile);
+            main = Ui.Start();
+        }
+
+        public void Dispose()
+        {
+            Ui.Close(main);
+            Ui.Stop(programmer);
+            File.Delete(profileFile);
+        }
+
+        void Read()
+        {
+            Ui.Press(main, "tBtn_Read");
+            Ui.WaitStatus(main, "Read LED driver parameters OK");
+            Ui.Press(main, "tBtn_Stop");
+            Ui.WaitFor(() => Ui.Button(main, "tBtn_Read").Enabled, "the buttons back");
+        }
+
+        [Fact]
+        public void PrgTypStepsFromGenV2ToGenV1ToCable()
+        {
+            Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
+            Ui.Press(main, "tBtn_nfc");
+            Ui.WaitStatus(main, "NFC programmer is ready for operation now");
+            Ui.Press(main, "tBtn_nfc");
+            Ui.WaitStatus(main, "Cable Programmer Version 1.2.3");
+            Assert.True(Ui.Get<PictureBox>(main, "pictureBox_frmHelp").Visible);
+        }
+
+        [Fact]
+        public void ReadShowsTheTagAndPollsUntilStop()
+        {
+            Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
+            Ui.Press(main, "tBtn_Read");
+            Ui.WaitStatus(main, "Read LED driver parameters OK");
+            FormHome home = Ui.Get<FormHome>(main, "frmHome");
+            Assert.StartsWith("LED-DRV 100W NFC", Ui.Find<Label>(main, "frmHome", "drv_name").Text);
+            Assert.Equal(700, Ui.Num(main, "frmHome", "Iout_set"));
+            Assert.Equal(0.5, home.GetDimOff_L());
+            Assert.Equal(11, home.GetDimModeNFC());
+            Assert.Equal(80, Ui.Num(main, "frmTmr", "TmDim_Lev2"));
+            Assert.Equal(240, Ui.Num(main, "frmTmr", "TmDim_Tim3"));
+            Assert.Equal(72.5M, Ui.Num(main, "frmCLO", "CLO_C02"));
+            Assert.Equal(5, Ui.Num(main, "frmCLO", "CLO_T02"));
+            Assert.Equal(900f, Ui.Find<Telerik.WinControls.UI.RadTrackBar>(main, "frmOTP", "radTrackBar_Tmp_U").Value);
+            Assert.True(home.GetLampOTPEna());
+
+            // The next pass starts by itself; STOP ends the polling.
+            Ui.WaitStatus(main, "Reading LED driver parameters ...");
+            Ui.Press(main, "tBtn_Stop");
+            Ui.WaitFor(() => Ui.Button(main, "tBtn_Read").Enabled, "the buttons back");
+            Ui.Pump(3500);
+            Assert.Equal(0, Ui.Get<byte>(main, "bStatus_NFC_Read_In_Process"));
+        }
+
+        [Fact]
+        public void WriteReachesTheTag()
+        {
+            Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
+            Read();
+            FormHome home = Ui.Get<FormHome>(main, "frmHome");
+            home.ResetIoutSet(900);
+            home.SetDimModeNFC(10);
+            home.SetCLOEna(false);
+            Ui.Get<FormOTP>(main, "frmOTP").Reset_Config(1000, 950, 30);
+
+            Ui.Press(main, "tBtn_Write");
+            Ui.WaitStatus(main, "Parameters set up and verify OK");
+            Assert.Equal("1 driver(s) are set ok", Ui.Get<Label>(main, "lab_TotalSetNum").Text);
+            Ui.Press(main, "tBtn_Stop");
+            Ui.WaitFor(() => Ui.Button(main, "tBtn_Write").Enabled, "the buttons back");
+
+            home.ResetIoutSet(500);
+            home.SetCLOEna(true);
+            Read();
+            Assert.Equal(900, home.GetIoutSet());
+            Assert.Equal(10, home.GetDimModeNFC());
+            Assert.False(home.GetCLOEna());
+            Assert.Equal(1000f, Ui.Find<Telerik.WinControls.UI.RadTrackBar>(main, "frmOTP", "radTrackBar_Tmp_U").Value);
+            Assert.Equal(30f, Ui.Find<Telerik.WinControls.UI.RadTrackBar>(main, "frmOTP", "radTrackBar_Val_H").Value);
+        }
+
+        [Fact]
+        public void SyncStoresTheProfileAndProgramsTheTag()
+        {
+            Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
+            FormHome home = Ui.Get<FormHome>(main, "frmHome");
+            home.ResetIoutSet(1200);
+            home.SetDimModeNFC(12);
+            home.SetDimOff_L(1.0);
+
+            Ui.WithDialog(() => Ui.Press(main, "tBn_OffLine_Save"), dialog =>
+            {
+                dialog.Controls.Find("tB_ProfileName", false)[0].Text = "Hall A";
+                ((Button)dialog.AcceptButton).PerformClick();
+            });
+            Ui.WaitStatus(main, "Sync Profile OK", 30000);
+            Ui.WaitFor(() => Ui.Button(main, "tBtn_Read").Enabled, "the buttons back");
+
+            string[] stored = File.ReadAllLines(profileFile);
+            Assert.Equal("Hall A", stored[0]);
+            Assert.Contains("32 04B0", string.Join("\n", stored));
+
+            home.ResetIoutSet(500);
+            home.SetDimOff_L(0);
+            Read();
+            Assert.Equal(1200, home.GetIoutSet());
+            Assert.Equal(12, home.GetDimModeNFC());
+            Assert.Equal(1.0, home.GetDimOff_L());
+        }
+
+        [Fact]
+        public void AnswersWithABadSumOrTheFailurePayloadAreNotTaken()
+        {
+            MethodInfo check = typeof(FrmMain).GetMethod("nfc_v2_check_feedback", BindingFlags.Instance | BindingFlags.NonPublic);
+            Func<byte[], bool> taken = frame => (bool)check.Invoke(main, new object[] { frame });
+            Assert.True(taken(new byte[] { 0x3A, 0x31, 0x00, 0x02, 0x02, 0x01, 0x36 }));
+            Assert.False(taken(new byte[] { 0x3A, 0x31, 0x00, 0x02, 0x02, 0x01, 0x37 }));
+            Assert.False(taken(new byte[] { 0x3A, 0x32, 0x02, 0x01, 0xFE, 0x33 }));
+            Assert.False(taken(new byte[] { 0x3B, 0x31, 0x00, 0x02, 0x02, 0x01, 0x36 }));
+        }
+    }
+}
