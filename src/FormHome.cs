@@ -205,7 +205,7 @@ namespace WindowsFormsApplication_AirSet
             for (int i = 0; i < modes.Length; i++)
             {
                 modes[i].AutoSize = true;
-                modes[i].Location = new Point(200 + i * 90, 128);
+                modes[i].Location = new Point(200 + i * 110, 128);
                 modes[i].Name = names[i];
                 modes[i].Text = texts[i];
             }
@@ -214,16 +214,19 @@ namespace WindowsFormsApplication_AirSet
             this.rTS_DIM_OFF_EN = new RadToggleSwitch();
             this.rTS_DIM_OFF_EN.Location = new Point(200, 168);
             this.rTS_DIM_OFF_EN.Name = "rTS_DIM_OFF_EN";
+            this.rTS_DIM_OFF_EN.Size = new Size(50, 24);
             this.dim_volt_Lo = NewNumeric("dim_volt_Lo", 260, 168, 4M, 2);
             this.dim_volt_Hi = NewNumeric("dim_volt_Hi", 370, 168, 4.2M, 2);
             NewLabel("Constant lumen", 20, 210);
             this.rTS_CLO = new RadToggleSwitch();
             this.rTS_CLO.Location = new Point(200, 208);
             this.rTS_CLO.Name = "rTS_CLO";
+            this.rTS_CLO.Size = new Size(50, 24);
             NewLabel("Thermal protection", 20, 245);
             this.rTS_OTP = new RadToggleSwitch();
             this.rTS_OTP.Location = new Point(200, 243);
             this.rTS_OTP.Name = "rTS_OTP";
+            this.rTS_OTP.Size = new Size(50, 24);
             this.Flag_OK = NewLabel("OK", 700, 15);
             this.Flag_OK.Name = "Flag_OK";
             this.Flag_OK.Font = new Font("Segoe UI", 20F, FontStyle.Bold);

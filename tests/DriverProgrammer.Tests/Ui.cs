@@ -147,7 +147,7 @@ namespace DriverProgrammer.Tests
         {
             WithDialog(action, dialog =>
             {
-                ComboBox name = AllControls(dialog).OfType<ComboBox>().Last();
+                Control name = AllControls(dialog).Last(c => c.GetType() == typeof(ComboBox));
                 name.Text = path;
                 ((Button)dialog.AcceptButton).PerformClick();
             });
