@@ -8,6 +8,7 @@ cd "$(dirname "$0")/.."
 dotnet build -nologo -v q stubs/NfcProgrammerV2
 dotnet build -nologo -v q src
 gcc -shared -fPIC -o stubs/ptyserial.so stubs/ptyserial.c -ldl
+rm -f /dev/ttyUSB0
 stubs/NfcProgrammerV2/run.sh "${TMPDIR:-/tmp}/nfc-v2-profile.txt" &
 programmer=$!
 trap 'kill $programmer' EXIT

@@ -39,6 +39,7 @@ namespace DriverProgrammer.Tests
         /// </summary>
         public static Process StartProgrammerV2(string profileFile)
         {
+            File.Delete("/dev/ttyUSB0");
             Process programmer = Process.Start("bash", Repo + "/stubs/NfcProgrammerV2/run.sh " + profileFile);
             WaitFor(() => File.Exists("/dev/ttyUSB0"), "/dev/ttyUSB0");
             return programmer;
