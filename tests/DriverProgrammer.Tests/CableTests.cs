@@ -33,6 +33,13 @@ namespace DriverProgrammer.Tests
         }
 
         [Fact]
+        public void ConnectShowsTheProgrammerVersion()
+        {
+            Assert.Equal("Cable Programmer Version 1.2.3", Ui.Status(main));
+            Assert.True(Ui.Get<PictureBox>(main, "pictureBox_frmHelp").Visible);
+        }
+
+        [Fact]
         public void ReadShowsTheDriver()
         {
             Press("tBtn_Read", "Read LED driver parameters OK");
