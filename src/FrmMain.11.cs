@@ -227,9 +227,8 @@ namespace WindowsFormsApplication_AirSet
                 // Index 0 the slew rate, 1 to 6 time and level, 0xF0 midnight and power-on time.
                 cmd = 0xEE;
                 if (TmrLoop == 0)
-                    frmTmr.GetConfig(frmTmr.GetMode(), ref TsDimLev, ref TsDimTim, ref TsSlewRate);
-                if (TmrLoop == 0)
                 {
+                    frmTmr.GetConfig(frmTmr.GetMode(), ref TsDimLev, ref TsDimTim, ref TsSlewRate);
                     data.Add(0);
                     usb_add_word(data, TsSlewRate);
                 }
