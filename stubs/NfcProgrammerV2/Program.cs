@@ -1,8 +1,10 @@
 // Stand-in for the NFC programmer Gen.V2 on a serial line, with one LED driver's tag (DriverTag's
 // factory image) in its field. run.sh starts it under socat, its standard input and output joined
 // to the pseudo-terminal linked as /dev/ttyUSB0. Frames: 0x3A, two command bytes, payload length,
-// payload, byte sum of all bytes after 0x3A. Every request is answered with its command bytes
-// (payload 00 when there is no data); a bad sum or an unknown command gets the payload 0xFE.
+// payload, byte sum of all bytes after 0x3A. A block write (32 03) is carried out and not
+// answered: no caller reads a write's answer, the program sends the next area's read in the same
+// step and takes the next answer as that read's. Every other request is answered with its command
+// bytes (payload 00 when there is no data); a bad sum or an unknown command gets the payload 0xFE.
 // Argument: the file in which the programmer keeps its stored offline profile.
 using System;
 using System.Collections.Generic;
@@ -37,6 +39,7 @@ static class Program
                 byte[] frame = rx.GetRange(0, rx[3] + 5).ToArray();
                 rx.RemoveRange(0, frame.Length);
                 byte[] answer = Answer(frame);
+                if (answer == null) continue;
                 output.Write(answer, 0, answer.Length);
                 output.Flush();
             }
@@ -44,6 +47,7 @@ static class Program
         }
     }
 
+    // The answer frame, null for a block write that was carried out.
     static byte[] Answer(byte[] request)
     {
         byte[] payload = new byte[request[3]];
@@ -52,6 +56,7 @@ static class Program
         if (Sum(request, request.Length - 1) == request[request.Length - 1])
             data = Command((request[1] << 8) + request[2], payload);
         if (data == null) data = new byte[] { 0xFE };
+        else if (request[1] == 0x32 && request[2] == 0x03) return null;
         if (data.Length == 0) data = new byte[] { 0x00 };
 
         byte[] answer = new byte[data.Length + 5];

@@ -81,8 +81,10 @@ namespace DriverProgrammer.Tests
             Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
             Read();
             FormHome home = Ui.Get<FormHome>(main, "frmHome");
+            FormTmrDim tmr = Ui.Get<FormTmrDim>(main, "frmTmr");
             home.ResetIoutSet(900);
-            home.SetDimModeNFC(10);
+            tmr.SetModeNFC(14);
+            tmr.SetPwrOnTime(6);
             home.SetCLOEna(false);
             Ui.Get<FormOTP>(main, "frmOTP").Reset_Config(1000, 950, 30);
 
@@ -94,9 +96,14 @@ namespace DriverProgrammer.Tests
 
             home.ResetIoutSet(500);
             home.SetCLOEna(true);
+            tmr.SetModeNFC(11);
+            tmr.SetPwrOnTime(0);
             Read();
             Assert.Equal(900, home.GetIoutSet());
-            Assert.Equal(10, home.GetDimModeNFC());
+            Assert.Equal(14, tmr.GetModeNFC());
+            Assert.Equal(12, tmr.GetPwrOnTime());
+            // The hours run record in blocks 97-99 survives the write.
+            Assert.Equal("Total: 300 Hours", Ui.Find<Label>(main, "frmCLO", "lab_TotalHours").Text);
             Assert.False(home.GetCLOEna());
             Assert.Equal(1000f, Ui.Find<Telerik.WinControls.UI.RadTrackBar>(main, "frmOTP", "radTrackBar_Tmp_U").Value);
             Assert.Equal(30f, Ui.Find<Telerik.WinControls.UI.RadTrackBar>(main, "frmOTP", "radTrackBar_Val_H").Value);
