@@ -30,14 +30,6 @@ namespace DriverProgrammer.Tests
             File.Delete(profileFile);
         }
 
-        void Read()
-        {
-            Ui.Press(main, "tBtn_Read");
-            Ui.WaitStatus(main, "Read LED driver parameters OK");
-            Ui.Press(main, "tBtn_Stop");
-            Ui.WaitFor(() => Ui.Button(main, "tBtn_Read").Enabled, "the buttons back");
-        }
-
         [Fact]
         public void PrgTypStepsFromGenV2ToGenV1ToCable()
         {
@@ -79,7 +71,7 @@ namespace DriverProgrammer.Tests
         public void WriteReachesTheTag()
         {
             Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
-            Read();
+            Ui.ReadAndStop(main);
             FormHome home = Ui.Get<FormHome>(main, "frmHome");
             FormTmrDim tmr = Ui.Get<FormTmrDim>(main, "frmTmr");
             home.ResetIoutSet(900);
@@ -98,7 +90,7 @@ namespace DriverProgrammer.Tests
             home.SetCLOEna(true);
             tmr.SetModeNFC(11);
             tmr.SetPwrOnTime(0);
-            Read();
+            Ui.ReadAndStop(main);
             Assert.Equal(900, home.GetIoutSet());
             Assert.Equal(14, tmr.GetModeNFC());
             Assert.Equal(12, tmr.GetPwrOnTime());
@@ -132,7 +124,7 @@ namespace DriverProgrammer.Tests
 
             home.ResetIoutSet(500);
             home.SetDimOff_L(0);
-            Read();
+            Ui.ReadAndStop(main);
             Assert.Equal(1200, home.GetIoutSet());
             Assert.Equal(12, home.GetDimModeNFC());
             Assert.Equal(1.0, home.GetDimOff_L());

@@ -27,18 +27,10 @@ namespace DriverProgrammer.Tests
             Ui.Close(main);
         }
 
-        void ReadAndStop()
-        {
-            Ui.Press(main, "tBtn_Read");
-            Ui.WaitStatus(main, "Read LED driver parameters OK");
-            Ui.Press(main, "tBtn_Stop");
-            Ui.WaitFor(() => Ui.Button(main, "tBtn_Read").Enabled, "the buttons back");
-        }
-
         [Fact]
         public void ReadShowsTheTag()
         {
-            ReadAndStop();
+            Ui.ReadAndStop(main);
             Assert.StartsWith("LED-DRV 100W NFC", Ui.Find<System.Windows.Forms.Label>(main, "frmHome", "drv_name").Text);
             Assert.Equal(700, home.GetIoutSet());
             Assert.Equal(11, home.GetDimModeNFC());
@@ -52,7 +44,7 @@ namespace DriverProgrammer.Tests
         [Fact]
         public void WriteStoresTheValuesInTheTag()
         {
-            ReadAndStop();
+            Ui.ReadAndStop(main);
             home.ResetIoutSet(900);
             home.SetDimModeNFC(10);
             for (int i = 1; i <= 14; i++)
@@ -73,7 +65,7 @@ namespace DriverProgrammer.Tests
             home.SetDimModeNFC(12);
             Ui.SetNum(main, "frmCLO", "CLO_C05", 1);
             Ui.Get<FormOTP>(main, "frmOTP").Reset_Config(1, 1, 1);
-            ReadAndStop();
+            Ui.ReadAndStop(main);
             Assert.Equal(900, home.GetIoutSet());
             Assert.Equal(10, home.GetDimModeNFC());
             Assert.Equal(70, Ui.Num(main, "frmCLO", "CLO_C05"));
@@ -109,7 +101,7 @@ namespace DriverProgrammer.Tests
                 tag[48 * 4 + i * 4 + 1] = (byte)raw[i];
             }
             tag[48 * 4 + 31] = new CRC().GetChecksum(tag, 48 * 4, 48 * 4 + 31);
-            ReadAndStop();
+            Ui.ReadAndStop(main);
             Assert.Equal(29.5M, Ui.Num(main, "frmCLO", "CLO_C01"));
             Assert.Equal(51M, Ui.Num(main, "frmCLO", "CLO_C02"));
             Assert.Equal(50M, Ui.Num(main, "frmCLO", "CLO_C03"));

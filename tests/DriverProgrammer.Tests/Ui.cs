@@ -105,6 +105,15 @@ namespace DriverProgrammer.Tests
             Button(main, name).PerformClick();
         }
 
+        /// <summary>An NFC READ: waits for its first pass, then STOP and the buttons back.</summary>
+        public static void ReadAndStop(FrmMain main)
+        {
+            Press(main, "tBtn_Read");
+            WaitStatus(main, "Read LED driver parameters OK");
+            Press(main, "tBtn_Stop");
+            WaitFor(() => Button(main, "tBtn_Read").Enabled, "the buttons back");
+        }
+
         /// <summary>A control of a sub-form of main, by name, however deep it sits.</summary>
         public static T Find<T>(FrmMain main, string form, string name) where T : Control
         {
