@@ -389,11 +389,13 @@ namespace WindowsFormsApplication_AirSet
                 }
                 else if (7 == bStatus_NFC_Read_In_Process)
                 {
+                    clo_blocks_ok = 0;
                     if (Size > 0)
                     {
                         serialPort1.Read(Buffer, 0, Size);
                         if (nfc_v2_check_feedback(Buffer))
                         {
+                            clo_blocks_ok++;
                             for (uint i1 = 0; 32 > i1; ++i1)
                             {
                                 Buffer[i1] = Buffer[i1 + 4];
@@ -454,6 +456,7 @@ namespace WindowsFormsApplication_AirSet
                         serialPort1.Read(Buffer, 0, Size);
                         if (nfc_v2_check_feedback(Buffer))
                         {
+                            clo_blocks_ok++;
                             for (uint i1 = 0; 32 > i1; ++i1)
                             {
                                 Buffer[i1] = Buffer[i1 + 4];
@@ -491,11 +494,11 @@ namespace WindowsFormsApplication_AirSet
                         Set_Ok_Flag(false);
                     }
                     // Transform Dimming Level for CLO
-                    if (frmHome.GetCLOEna())
+                    if ((clo_blocks_ok > 1) && frmHome.GetCLOEna())
                     {
                         // All 14 CLO levels are converted to percent, with 1024 as 100 %. This
-                        // runs after both halves are stored, so it has to stay after the block 56
-                        // parse.
+                        // runs only when both halves were stored in this pass, so a table
+                        // already converted in an earlier pass is never converted again.
                         for (byte i1 = 0; 14 > i1; ++i1)
                         {
                             double dblLev = (double)(CLO_DimLev[i1]);

@@ -34,6 +34,7 @@ namespace WindowsFormsApplication_AirSet
         byte write_ok_times;
         bool Iset_out_of_range;
         bool write_operation;
+        byte clo_blocks_ok; // Gen.V2 read: how many of blocks 48 and 56 this pass parsed
         bool read_by_btn;
         bool verify_fail;
 

@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Ports;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using WindowsFormsApplication_AirSet;
 using Xunit;
@@ -59,7 +61,16 @@ namespace DriverProgrammer.Tests
             Assert.Equal(900f, Ui.Find<Telerik.WinControls.UI.RadTrackBar>(main, "frmOTP", "radTrackBar_Tmp_U").Value);
             Assert.True(home.GetLampOTPEna());
 
-            // The next pass starts by itself; STOP ends the polling.
+            // The next pass starts by itself. When it loses the answer for blocks 56-63, the curve
+            // stays as the last whole pass read it.
+            Ui.WaitFor(() => Ui.Get<byte>(main, "bStatus_NFC_Read_In_Process") == 8, "the request for block 56");
+            Thread.Sleep(100);
+            Ui.Get<SerialPort>(main, "serialPort1").DiscardInBuffer();
+            Ui.WaitFor(() => Ui.Get<byte>(main, "bStatus_NFC_Read_In_Process") == 9, "the pass past block 56");
+            Assert.Equal(87.5M, Ui.Num(main, "frmCLO", "CLO_C08"));
+            Assert.Equal(35, Ui.Num(main, "frmCLO", "CLO_T08"));
+
+            // STOP ends the polling.
             Ui.WaitStatus(main, "Reading LED driver parameters ...");
             Ui.Press(main, "tBtn_Stop");
             Ui.WaitFor(() => Ui.Button(main, "tBtn_Read").Enabled, "the buttons back");
