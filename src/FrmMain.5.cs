@@ -194,10 +194,9 @@ namespace WindowsFormsApplication_AirSet
                         ushort MyShort;
                         ushort temp2;
                         bool MyBool;
-                        // The cast truncates toward zero. A product that lands just below a whole
-                        // number, as binary doubles can, loses one count.
-                        MyShort = (ushort)(temp_p);
-                        temp2 =(ushort)(temp_l);
+                        // Rounded, as a product can land just below a whole number.
+                        MyShort = (ushort)Math.Round(temp_p);
+                        temp2 =(ushort)Math.Round(temp_l);
                         // The whole block is copied from the tag so that only bytes 8 to 11
                         // differ. Byte 31 is then recomputed over bytes 0 to 30.
                         for (byte j = 0; j < 32; j++)

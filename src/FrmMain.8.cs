@@ -167,10 +167,9 @@ namespace WindowsFormsApplication_AirSet
 
                             frmHome.SetIoutRang(Min_IoutRang, Max_IoutRang);
 
-                            // Casting from double truncates toward zero, so a percentage that
-                            // lands just under a whole number is stored one lower.
-                            CLO_Off_H_U16 = (ushort)CLO_Off_H;
-                            CLO_Off_L_U16 = (ushort)CLO_Off_L;
+                            // Rounded, as a percentage can land just under a whole number.
+                            CLO_Off_H_U16 = (ushort)Math.Round(CLO_Off_H);
+                            CLO_Off_L_U16 = (ushort)Math.Round(CLO_Off_L);
 
                             // temp starts as a copy of blocks 16-23, so only bytes 8-11 are edited
                             // and everything else goes back unchanged.

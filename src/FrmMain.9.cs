@@ -90,8 +90,8 @@ namespace WindowsFormsApplication_AirSet
                 }
 
                 ushort OffHigh, OffLow;     //block 18 (0x12)
-                // The casts truncate, so 12.7 is written as 12.
-                OffHigh = (ushort)ofh; OffLow = (ushort)ofl;
+                // Rounded, as 0.57 * 100 lands just under 57.
+                OffHigh = (ushort)Math.Round(ofh); OffLow = (ushort)Math.Round(ofl);
                 temp[0] = (byte)(OffHigh >> 8); temp[1] = (byte)OffHigh; temp[2] = (byte)(OffLow >> 8); temp[3] = (byte)OffLow;
                 wr_block_str = 18;
                 nfc_v2_offline_write_singal_block(wr_block_str, temp);

@@ -113,6 +113,26 @@ namespace DriverProgrammer.Tests
         }
 
         [Fact]
+        public void WriteStoresTheDimOffVoltagesAsSet()
+        {
+            Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
+            Ui.ReadAndStop(main);
+            FormHome home = Ui.Get<FormHome>(main, "frmHome");
+            home.SetDimModeNFC(9);
+            home.SetDimOff_L(0.57);
+            home.SetDimOff_H(1.13);
+
+            Ui.Press(main, "tBtn_Write");
+            Ui.WaitStatus(main, "Parameters set up and verify OK");
+            Ui.Press(main, "tBtn_Stop");
+            Ui.WaitFor(() => Ui.Button(main, "tBtn_Write").Enabled, "the buttons back");
+
+            Ui.ReadAndStop(main);
+            Assert.Equal(0.57, home.GetDimOff_L());
+            Assert.Equal(1.13, home.GetDimOff_H());
+        }
+
+        [Fact]
         public void SyncStoresTheProfileAndProgramsTheTag()
         {
             Ui.WaitStatus(main, "NFC Programmer Gen.V2: 2.1");
@@ -120,6 +140,7 @@ namespace DriverProgrammer.Tests
             home.ResetIoutSet(1200);
             home.SetDimModeNFC(12);
             home.SetDimOff_L(1.0);
+            home.SetDimOff_H(2.01);
 
             Ui.WithDialog(() => Ui.Press(main, "tBn_OffLine_Save"), dialog =>
             {
@@ -139,6 +160,7 @@ namespace DriverProgrammer.Tests
             Assert.Equal(1200, home.GetIoutSet());
             Assert.Equal(12, home.GetDimModeNFC());
             Assert.Equal(1.0, home.GetDimOff_L());
+            Assert.Equal(2.01, home.GetDimOff_H());
         }
 
         [Fact]

@@ -47,6 +47,8 @@ namespace DriverProgrammer.Tests
             Ui.ReadAndStop(main);
             home.ResetIoutSet(900);
             home.SetDimModeNFC(10);
+            home.SetDimOff_L(0.57);
+            home.SetDimOff_H(1.13);
             for (int i = 1; i <= 14; i++)
             {
                 Ui.SetNum(main, "frmCLO", "CLO_C" + i.ToString("00"), 60 + i * 2);
@@ -68,6 +70,8 @@ namespace DriverProgrammer.Tests
             Ui.ReadAndStop(main);
             Assert.Equal(900, home.GetIoutSet());
             Assert.Equal(10, home.GetDimModeNFC());
+            Assert.Equal(0.57, home.GetDimOff_L());
+            Assert.Equal(1.13, home.GetDimOff_H());
             Assert.Equal(70, Ui.Num(main, "frmCLO", "CLO_C05"));
             Assert.Equal(9, Ui.Num(main, "frmCLO", "CLO_T03"));
             Assert.Equal(1000f, Ui.Find<RadTrackBar>(main, "frmOTP", "radTrackBar_Tmp_U").Value);
