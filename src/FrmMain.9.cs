@@ -28,7 +28,8 @@ namespace WindowsFormsApplication_AirSet
 
             if (bInform_NFC_Write_Stop)//手工停止
             {
-                Set_Ok_Flag(false);
+                // State 17 is a save that state 16 finished: its OK flag stays.
+                if (bStatus_NFC_Write_In_Process != 17) Set_Ok_Flag(false);
                 // State 0 matches no branch and the timer is not restarted, so the sequence stays
                 // idle until the state is set to 1 and the timer is started again.
                 bStatus_NFC_Write_In_Process = 0; //操作结束
@@ -570,8 +571,9 @@ namespace WindowsFormsApplication_AirSet
                 bInform_NFC_Write_Stop = true;
                 label_STATUS.Text = str_Sync_End;
                 // Completion goes through the stop branch: the stop flag is set and the timer
-                // fires after 1 ms. That tick sets the state to 0 and re-enables the buttons.
-                bStatus_NFC_Write_In_Process = 1;
+                // fires after 1 ms. That tick keeps the OK flag, sets the state to 0 and
+                // re-enables the buttons.
+                bStatus_NFC_Write_In_Process = 17;
                 tmr_nfc_v2_offline_save.Interval = 1;
                 tmr_nfc_v2_offline_save.Start();
                 

@@ -149,6 +149,7 @@ namespace DriverProgrammer.Tests
             });
             Ui.WaitStatus(main, "Sync Profile OK", 30000);
             Ui.WaitFor(() => Ui.Button(main, "tBtn_Read").Enabled, "the buttons back");
+            Assert.True(Ui.Find<Label>(main, "frmHome", "Flag_OK").Visible);
 
             string[] stored = File.ReadAllLines(profileFile);
             Assert.Equal("Hall A", stored[0]);
