@@ -656,16 +656,16 @@ namespace WindowsFormsApplication_AirSet
                                                 switch(cNeed.Name)
                                                 {
                                                     case "radTrackBar_Tmp_U":
-                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)((Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResU")[0].InnerText)) / 10);
+                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)(Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResU")[0].InnerText)) / 10;
                                                         break;
                                                     case "radTrackBar_Tmp_H":
-                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)((Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResH")[0].InnerText)) / 10);
+                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)(Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResH")[0].InnerText)) / 10;
                                                         break;
                                                     case "radTrackBar_Tmp_M":
-                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)((Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResM")[0].InnerText)) / 10);
+                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)(Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResM")[0].InnerText)) / 10;
                                                         break;
                                                     case "radTrackBar_Tmp_L":
-                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)((Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResL")[0].InnerText)) / 10);
+                                                        ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)(Convert.ToInt16(xmlDoc.GetElementsByTagName("otpResL")[0].InnerText)) / 10;
                                                         break;
                                                     case "radTrackBar_Val_H":
                                                         ((Telerik.WinControls.UI.RadTrackBar)cNeed).Value = (float)(Convert.ToInt16(xmlDoc.GetElementsByTagName("otpValH")[0].InnerText));

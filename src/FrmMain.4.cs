@@ -441,7 +441,7 @@ namespace WindowsFormsApplication_AirSet
 
                     if (ret > 0)
                     {
-                        serialPort1.Read(rcv, 0, ret);
+                        serialPort1.Read(rcv, 0, Math.Min(ret, rcv.Length));
 
                         if (nfc_v2_check_feedback(rcv))
                         {

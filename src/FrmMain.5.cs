@@ -766,6 +766,7 @@ namespace WindowsFormsApplication_AirSet
             {
                 if (Iset_out_of_range)
                 {
+                    write_operation = false;
                     label_STATUS.Text = str_IsetOutRange;
                     Set_Ok_Flag(false);
                 }

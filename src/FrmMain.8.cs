@@ -803,6 +803,7 @@ namespace WindowsFormsApplication_AirSet
                     // that case.
                     if (Iset_out_of_range)
                     {
+                        write_operation = false;
                         label_STATUS.Text = str_IsetOutRange;
 
                         Set_Ok_Flag(false);
