@@ -61,7 +61,7 @@ namespace WindowsFormsApplication_AirSet
                     source[5] += (source[3]);
                     source[5] += (source[4]);
 
-                    serialPort1.Write(source, 0/*Offset*/, 6);
+                    serialPort1.Write(source, 0, 6);
 
                     label_STATUS.Text = str_Reading;
                     ++bStatus_NFC_Read_In_Process;
@@ -84,9 +84,8 @@ namespace WindowsFormsApplication_AirSet
                     //############################################################
 
                     /********************/
-                    byte sysaddr = 0;
                     // The reply to this request is parsed in the next step, 200 ms later.
-                    nfc_v2_read_blocks(sysaddr, 8);
+                    nfc_v2_read_blocks(0, 8);
                     label_STATUS.Text = str_Reading;
                     /********************/
 
@@ -133,9 +132,7 @@ namespace WindowsFormsApplication_AirSet
                         Set_Ok_Flag(false);
                     }
                     //######################################################
-                    byte sysaddr = 16;
-
-                    nfc_v2_read_blocks(sysaddr, 8);
+                    nfc_v2_read_blocks(16, 8);
                     //######################################################
                     ++bStatus_NFC_Read_In_Process;
                     tmr_nfc_v2_read.Interval = 200;
@@ -186,8 +183,7 @@ namespace WindowsFormsApplication_AirSet
                         Set_Ok_Flag(false);
                     }
                     //######################################################
-                    byte sysaddr = 32;
-                    nfc_v2_read_blocks(sysaddr, 8);
+                    nfc_v2_read_blocks(32, 8);
                     //######################################################
                     ++bStatus_NFC_Read_In_Process;
                     tmr_nfc_v2_read.Interval = 200;
@@ -288,8 +284,7 @@ namespace WindowsFormsApplication_AirSet
                         Set_Ok_Flag(false);
                     }
                     //######################################################
-                    byte sysaddr = 40;
-                    nfc_v2_read_blocks(sysaddr, 8);
+                    nfc_v2_read_blocks(40, 8);
                     //######################################################
                     ++bStatus_NFC_Read_In_Process;
                     tmr_nfc_v2_read.Interval = 200;
@@ -380,8 +375,7 @@ namespace WindowsFormsApplication_AirSet
                         Set_Ok_Flag(false);
                     }
                     //######################################################
-                    byte sysaddr = 48;
-                    nfc_v2_read_blocks(sysaddr, 8);
+                    nfc_v2_read_blocks(48, 8);
                     //######################################################
                     ++bStatus_NFC_Read_In_Process;
                     tmr_nfc_v2_read.Interval = 200;
@@ -442,8 +436,7 @@ namespace WindowsFormsApplication_AirSet
                         Set_Ok_Flag(false);
                     }
                     //######################################################
-                    byte sysaddr = 56;
-                    nfc_v2_read_blocks(sysaddr, 8);
+                    nfc_v2_read_blocks(56, 8);
                     //######################################################
                     ++bStatus_NFC_Read_In_Process;
                     tmr_nfc_v2_read.Interval = 200;
@@ -528,8 +521,7 @@ namespace WindowsFormsApplication_AirSet
                         frmCLO.SetConfig(CLO_DimLev, CLO_DimTim);
                     }
                     //######################################################
-                    byte sysaddr = 96;
-                    nfc_v2_read_blocks(sysaddr, 8);
+                    nfc_v2_read_blocks(96, 8);
                     //######################################################
                     ++bStatus_NFC_Read_In_Process;
                     tmr_nfc_v2_read.Interval = 200;

@@ -63,9 +63,8 @@ namespace WindowsFormsApplication_AirSet
                 // requested in the previous tick.
                 if(bStatus_NFC_Write_In_Process == 1)
                 {
-                    byte b4 = 0;
                     // 讀取 block 0 ~ 7 的資料
-                    nfc_v2_read_blocks(b4, 8);
+                    nfc_v2_read_blocks(0, 8);
 
                     label_STATUS.Text = str_Writing;
 
@@ -78,8 +77,6 @@ namespace WindowsFormsApplication_AirSet
                 } // if(bStatus_NFC_Write_In_Process == 1)
                 else if (bStatus_NFC_Write_In_Process == 2)
                 {
-                    byte b8;
-
                     // 取得 連接燈具資訊
                     if (length > 0)
                     {
@@ -107,8 +104,7 @@ namespace WindowsFormsApplication_AirSet
                     }
 
                     // 讀取 block 16 ~ 23 的資料
-                    b8 = 16;
-                    nfc_v2_read_blocks(b8, 8);
+                    nfc_v2_read_blocks(16, 8);
 
                     // 將狀態切換為 3
                     bStatus_NFC_Write_In_Process++;
@@ -140,7 +136,6 @@ namespace WindowsFormsApplication_AirSet
                         frmHome.SetDimOff_H(CLO_Off_H / 100);
                     }
 
-                    byte b12;
                     // 取得 將寫入的 Iset 與 CLO 資訊
                     if(length > 0)
                     {
@@ -221,8 +216,7 @@ namespace WindowsFormsApplication_AirSet
                     }
 
                     // 讀取 block 32 ~ 39 的資料
-                    b12 = 32;
-                    nfc_v2_read_blocks(b12, 8);
+                    nfc_v2_read_blocks(32, 8);
 
                     // 將狀態切換為 4
                     bStatus_NFC_Write_In_Process++;
@@ -237,7 +231,6 @@ namespace WindowsFormsApplication_AirSet
                     byte MidNightOffTim = frmTmr.GetMidNight();
                     byte TempDeratingBit = 0xFF;
                     byte SearchModeNFC;
-                    byte b46;
 
                     SearchModeNFC = frmHome.GetDimModeNFC();
 
@@ -372,8 +365,7 @@ namespace WindowsFormsApplication_AirSet
                     }
 
                     // 讀取 block 40 ~ 47 的資料
-                    b46 = 40;
-                    nfc_v2_read_blocks(b46, 8);
+                    nfc_v2_read_blocks(40, 8);
 
                     // 將狀態切換為 5
                     bStatus_NFC_Write_In_Process++;
@@ -515,8 +507,7 @@ namespace WindowsFormsApplication_AirSet
                     }
 
                     // 讀取 block 48 ~ 55 的資料
-                    byte b54 = 48;
-                    nfc_v2_read_blocks(b54, 8);
+                    nfc_v2_read_blocks(48, 8);
 
                     // 將狀態切換為 6
                     bStatus_NFC_Write_In_Process++;
@@ -528,7 +519,6 @@ namespace WindowsFormsApplication_AirSet
                 else if(bStatus_NFC_Write_In_Process == 6)
                 {
                     bool CLO_Mode_Enable;
-                    byte b84;
 
                     CLO_Mode_Enable = frmHome.GetCLOEna();
 
@@ -626,8 +616,7 @@ namespace WindowsFormsApplication_AirSet
                     }
 
                     // 讀取 block 56 ~ 63 的資料
-                    b84 = 56;
-                    nfc_v2_read_blocks(b84, 8);
+                    nfc_v2_read_blocks(56, 8);
 
                     // 將狀態切換為 7
                     bStatus_NFC_Write_In_Process++;
@@ -638,7 +627,6 @@ namespace WindowsFormsApplication_AirSet
                 }
                 else if(bStatus_NFC_Write_In_Process == 7)
                 {
-                    byte b88;
                     if (length > 0)
                     {
                         serialPort1.Read(buf, 0, length);
@@ -699,8 +687,7 @@ namespace WindowsFormsApplication_AirSet
                     }
 
                     // 讀取 block 97 ~ 104 的資料
-                    b88 = 97;
-                    nfc_v2_read_blocks(b88, 8);
+                    nfc_v2_read_blocks(97, 8);
 
                     // 將狀態切換為 8
                     bStatus_NFC_Write_In_Process++;
