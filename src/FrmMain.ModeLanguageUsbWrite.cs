@@ -56,7 +56,7 @@ namespace WindowsFormsApplication_AirSet
             { "str_Connect", "正在连接NFC编程器，请稍候……" },
             { "str_Connect_cbl", "正在连接线缆编程器，请稍候……" },
             { "str_Search", "正在搜索LED驱动器……" },
-            { "str_WriteInProgreess", "已找到LED驱动器，请稍候，不要移开编程器" },
+            { "str_WriteInProgress", "已找到LED驱动器，请稍候，不要移开编程器" },
             { "str_Wait", "NFC编程器已就绪，可以操作" },
             { "str_Err1", "错误，软件正在关闭……" },
             { "str_Err2", "错误，驱动器数据文件丢失" },

@@ -208,7 +208,7 @@ namespace WindowsFormsApplication_AirSet
         /// The length byte is 5: the block number plus four data bytes. buf must hold at least four
         /// bytes.
         /// </summary>
-        private void nfc_v2_offline_write_singal_block(byte block_num, byte[] buf)
+        private void nfc_v2_offline_write_single_block(byte block_num, byte[] buf)
         {
             byte[] txbuf = new byte[64];
             byte idx;

@@ -95,7 +95,7 @@ namespace WindowsFormsApplication_AirSet
                 OffHigh = (ushort)Math.Round(ofh); OffLow = (ushort)Math.Round(ofl);
                 temp[0] = (byte)(OffHigh >> 8); temp[1] = (byte)OffHigh; temp[2] = (byte)(OffLow >> 8); temp[3] = (byte)OffLow;
                 wr_block_str = 18;
-                nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                nfc_v2_offline_write_single_block(wr_block_str, temp);
                 label_STATUS.Text = str_Sync + " 10%";
                 bStatus_NFC_Write_In_Process++;
                 tmr_nfc_v2_offline_save.Interval = 100;
@@ -205,7 +205,7 @@ namespace WindowsFormsApplication_AirSet
                     // the buffer left by 4 so the next block gets the next 4 bytes. Eight blocks
                     // use up all 32 bytes, and the shift destroys the data, so every section
                     // rebuilds temp before its write state.
-                    nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                    nfc_v2_offline_write_single_block(wr_block_str, temp);
 
                     for (uint i = 0; i < 28; i++)
                     {
@@ -295,7 +295,7 @@ namespace WindowsFormsApplication_AirSet
             {
                 if (wr_block_str <= wr_block_end)
                 {
-                    nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                    nfc_v2_offline_write_single_block(wr_block_str, temp);
 
                     for (uint i = 0; i < 28; i++)
                     {
@@ -379,7 +379,7 @@ namespace WindowsFormsApplication_AirSet
             {
                 if (wr_block_str <= wr_block_end)
                 {
-                    nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                    nfc_v2_offline_write_single_block(wr_block_str, temp);
 
                     for (uint i = 0; i < 28; i++)
                     {
@@ -428,7 +428,7 @@ namespace WindowsFormsApplication_AirSet
             {
                 if (wr_block_str <= wr_block_end)
                 {
-                    nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                    nfc_v2_offline_write_single_block(wr_block_str, temp);
 
                     for (uint i = 0; i < 28; i++)
                     {
@@ -463,7 +463,7 @@ namespace WindowsFormsApplication_AirSet
 
                     wr_block_str = 97;
                     wr_block_end = 97;
-                    nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                    nfc_v2_offline_write_single_block(wr_block_str, temp);
 
                     bStatus_NFC_Write_In_Process++;
                     tmr_nfc_v2_offline_save.Interval = 100;
@@ -489,7 +489,7 @@ namespace WindowsFormsApplication_AirSet
 
                     wr_block_str = 98;
                     wr_block_end = 98;
-                    nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                    nfc_v2_offline_write_single_block(wr_block_str, temp);
 
                     bStatus_NFC_Write_In_Process++;
                     tmr_nfc_v2_offline_save.Interval = 100;
@@ -533,7 +533,7 @@ namespace WindowsFormsApplication_AirSet
                 {
                     wr_block_str = 99;
                     wr_block_end = 99;
-                    nfc_v2_offline_write_singal_block(wr_block_str, temp);
+                    nfc_v2_offline_write_single_block(wr_block_str, temp);
 
                     tmr_nfc_v2_offline_save.Interval = 100;
                     bStatus_NFC_Write_In_Process++;

@@ -75,10 +75,10 @@ namespace WindowsFormsApplication_AirSet
                         serialPort1.Read(Buffer, 0, Size);
                         if (nfc_v2_check_feedback(Buffer))
                         {
-                            Byte iL1L0 = Buffer[0 + 4];
-                            Byte iL1H0 = Buffer[1 + 4];
-                            string str_iLLL = iL1L0.ToString() + "." + iL1H0.ToString();
-                            label_STATUS.Text = str_iLLL;
+                            Byte PrgVerMain = Buffer[0 + 4];
+                            Byte PrgVerSub = Buffer[1 + 4];
+                            string strPrgVersion = PrgVerMain.ToString() + "." + PrgVerSub.ToString();
+                            label_STATUS.Text = strPrgVersion;
                         }
                     }
                     //############################################################
@@ -539,16 +539,16 @@ namespace WindowsFormsApplication_AirSet
                             UInt16 PwrOnAGC = 0;
                             byte SwVerMainNFC;
                             byte SwVerSubNFC;
-                            string strSwVesionNFC;
+                            string strSwVersionNFC;
                             for (uint i1 = 0; 32 > i1; ++i1)
                             {
                                 Buffer[i1] = Buffer[i1 + 4];
                             }
                             SwVerMainNFC = Buffer[0];
                             SwVerSubNFC = Buffer[1];
-                            strSwVesionNFC = SwVerMainNFC.ToString() + "." + SwVerSubNFC.ToString();
+                            strSwVersionNFC = SwVerMainNFC.ToString() + "." + SwVerSubNFC.ToString();
                             // The main and sub bytes print without padding: 1 and 5 give "1.5".
-                            frmHome.SetFwRevision(strSwVesionNFC);
+                            frmHome.SetFwRevision(strSwVersionNFC);
                             //############################ Pwr-On-Time ###############################
                             if (Buffer[4] == 0x00 && Buffer[5] == 0x00 && Buffer[6] == 0xFF && Buffer[7] == 0xFF)
                             {

@@ -203,7 +203,7 @@ namespace WindowsFormsApplication_AirSet
                                 write_operation = true;
 
                                 // 顯示訊息 - 開始寫入
-                                label_STATUS.Text = str_WriteInProgreess;
+                                label_STATUS.Text = str_WriteInProgress;
                             }
                         }
                     } // if(length > 0)
@@ -354,7 +354,7 @@ namespace WindowsFormsApplication_AirSet
                                 write_operation = true;
 
                                 // 顯示訊息 - 開始寫入
-                                label_STATUS.Text = str_WriteInProgreess;
+                                label_STATUS.Text = str_WriteInProgress;
                             }
                         } // if (nfc_v2_check_feedback(buf))
                     }
@@ -496,7 +496,7 @@ namespace WindowsFormsApplication_AirSet
                                 write_operation = true;
 
                                 // 顯示訊息 - 開始寫入
-                                label_STATUS.Text = str_WriteInProgreess;
+                                label_STATUS.Text = str_WriteInProgress;
                             }
                         } // if (nfc_v2_check_feedback(buf))
                     }
@@ -605,7 +605,7 @@ namespace WindowsFormsApplication_AirSet
                                 write_operation = true;
 
                                 // 顯示訊息 - 開始寫入
-                                label_STATUS.Text = str_WriteInProgreess;
+                                label_STATUS.Text = str_WriteInProgress;
                             }
                         } // if (nfc_v2_check_feedback(buf))
                     }
@@ -676,7 +676,7 @@ namespace WindowsFormsApplication_AirSet
                                 write_operation = true;
 
                                 // 顯示訊息 - 開始寫入
-                                label_STATUS.Text = str_WriteInProgreess;
+                                label_STATUS.Text = str_WriteInProgress;
                             }
                         } // if (nfc_v2_check_feedback(buf))
                     }
@@ -767,7 +767,7 @@ namespace WindowsFormsApplication_AirSet
                                 write_operation = true;
 
                                 // 顯示訊息 - 開始寫入
-                                label_STATUS.Text = str_WriteInProgreess;
+                                label_STATUS.Text = str_WriteInProgress;
                             }
                         } // if (nfc_v2_check_feedback(buf))
                     }

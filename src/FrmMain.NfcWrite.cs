@@ -111,7 +111,7 @@ namespace WindowsFormsApplication_AirSet
                             read_retry_times = 3;
                         }
                     }
-                    label_STATUS.Text = str_WriteInProgreess;
+                    label_STATUS.Text = str_WriteInProgress;
                 }
                 else
                 {
@@ -151,7 +151,7 @@ namespace WindowsFormsApplication_AirSet
                             read_retry_times = 3;
                         }
                     }
-                    label_STATUS.Text = str_WriteInProgreess;
+                    label_STATUS.Text = str_WriteInProgress;
                 }
                 else
                 {
@@ -231,7 +231,7 @@ namespace WindowsFormsApplication_AirSet
                             bStatus_NFC_Write_In_Process += 1;
                             read_retry_times = 3;
                         }
-                        label_STATUS.Text = str_WriteInProgreess;
+                        label_STATUS.Text = str_WriteInProgress;
                     }
                     else
                     {
@@ -367,7 +367,7 @@ namespace WindowsFormsApplication_AirSet
                     {
                         bStatus_NFC_Write_In_Process += 1;
                     }
-                    label_STATUS.Text = str_WriteInProgreess;
+                    label_STATUS.Text = str_WriteInProgress;
                 }
                 else
                 {
@@ -470,7 +470,7 @@ namespace WindowsFormsApplication_AirSet
                     {
                         bStatus_NFC_Write_In_Process += 1;
                     }
-                    label_STATUS.Text = str_WriteInProgreess;
+                    label_STATUS.Text = str_WriteInProgress;
                 }
                 else
                 {
@@ -559,7 +559,7 @@ namespace WindowsFormsApplication_AirSet
                     {
                         bStatus_NFC_Write_In_Process += 1;
                     }
-                    label_STATUS.Text = str_WriteInProgreess;
+                    label_STATUS.Text = str_WriteInProgress;
                 }
                 else
                 {
@@ -614,7 +614,7 @@ namespace WindowsFormsApplication_AirSet
                     {
                         bStatus_NFC_Write_In_Process += 1;
                     }
-                    label_STATUS.Text = str_WriteInProgreess;
+                    label_STATUS.Text = str_WriteInProgress;
                 }
                 else
                 {
@@ -651,7 +651,7 @@ namespace WindowsFormsApplication_AirSet
                         {
                             bStatus_NFC_Write_In_Process++;
                         }
-                        label_STATUS.Text = str_WriteInProgreess;
+                        label_STATUS.Text = str_WriteInProgress;
                     }
                 }
                 else
@@ -697,7 +697,7 @@ namespace WindowsFormsApplication_AirSet
                         {
                             bStatus_NFC_Write_In_Process++;
                         }
-                        label_STATUS.Text = str_WriteInProgreess;
+                        label_STATUS.Text = str_WriteInProgress;
                     }
                 }
                 else
@@ -753,7 +753,7 @@ namespace WindowsFormsApplication_AirSet
                         {
                             bStatus_NFC_Write_In_Process++;
                         }
-                        label_STATUS.Text = str_WriteInProgreess;
+                        label_STATUS.Text = str_WriteInProgress;
                     }
                 }
                 else

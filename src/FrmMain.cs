@@ -47,7 +47,7 @@ namespace WindowsFormsApplication_AirSet
         byte TmrLoop;
 
         const ushort usb_set_read_dly_ms = 100;  // delay 100 ms, it's good for cable mode 
-        const ushort nfv_v2_set_read_dly_ms = 200;  // delay 200 ms, it's good for v2 mode
+        const ushort nfc_v2_set_read_dly_ms = 200;  // delay 200 ms, it's good for v2 mode
 
         CRC CrcCheck = new CRC();
         NFC AirSet = new NFC();
@@ -118,7 +118,7 @@ namespace WindowsFormsApplication_AirSet
         string str_Connect_cbl = "Connecting Cable programmer, please wait ...";
 
         string str_Search = "Searching LED driver ......";
-        string str_WriteInProgreess = "LED driver is found, please wait, do not remove programmer";
+        string str_WriteInProgress = "LED driver is found, please wait, do not remove programmer";
 
         string str_Wait = "NFC programmer is ready for operation now";
         string str_Err1 = "Error, software is closing ...";
