@@ -303,40 +303,40 @@ namespace WindowsFormsApplication_AirSet
                             {
                                 Buffer[i1] = Buffer[i1 + 4];
                             }
-                            UInt16 Offtime = 0x640; const UInt16 MaxOffT = 0x640;
-                            UInt16 Ontime = 0x640; const UInt16 MaxOnT = 0x640;
+                            UInt16 otp_high = 0x640; const UInt16 otp_high_max = 0x640;
+                            UInt16 otp_low = 0x640; const UInt16 otp_low_max = 0x640;
                             byte Otp_level = 100;
 
-                            // Times are big-endian and divided by 10 with integer division: 16000
-                            // becomes 1600 (0x640), which is the upper limit.
-                            Ontime = (UInt16)(((UInt16)Buffer[4] << 8) + Buffer[5]);
-                            Ontime /= 10;
-                            Offtime = (UInt16)(((UInt16)Buffer[6] << 8) + Buffer[7]);
-                            Offtime /= 10;
-                            Otp_level = (byte)(Buffer[17]);
-                            byte L1_Mode = (byte)Buffer[18];
+                            // Temperatures are big-endian and divided by 10 with integer division:
+                            // 16000 becomes 1600 (0x640), which is the upper limit.
+                            otp_low = (UInt16)(((UInt16)Buffer[4] << 8) + Buffer[5]);
+                            otp_low /= 10;
+                            otp_high = (UInt16)(((UInt16)Buffer[6] << 8) + Buffer[7]);
+                            otp_high /= 10;
+                            Otp_level = Buffer[17];
+                            byte otp_ena = Buffer[18];
 
-                            // Both times are first clamped to 1..1600. Only then is on-time capped
-                            // at off-time, so that cap compares already clamped values.
-                            if (Offtime > MaxOffT)
+                            // Both are first clamped to 1..1600. Only then is the low one capped
+                            // at the high one, so that cap compares already clamped values.
+                            if (otp_high > otp_high_max)
                             {
-                                Offtime = MaxOffT;
+                                otp_high = otp_high_max;
                             }
-                            if (Ontime > MaxOnT)
+                            if (otp_low > otp_low_max)
                             {
-                                Ontime = MaxOnT;
+                                otp_low = otp_low_max;
                             }
-                            if (Offtime < 1)
+                            if (otp_high < 1)
                             {
-                                Offtime = 0x01;
+                                otp_high = 0x01;
                             }
-                            if (Ontime < 1)
+                            if (otp_low < 1)
                             {
-                                Ontime = 0x01;
+                                otp_low = 0x01;
                             }
-                            if (Ontime > Offtime)
+                            if (otp_low > otp_high)
                             {
-                                Ontime = Offtime;
+                                otp_low = otp_high;
                             }
                             // Levels outside 1..99, including 0, become 100.
                             if (Otp_level > 99)
@@ -350,7 +350,7 @@ namespace WindowsFormsApplication_AirSet
 
                             // Byte 18 equal to 0xE0 enables OTP. frmOTP is reset only when OTP is
                             // enabled.
-                            if (L1_Mode == 0xE0)
+                            if (otp_ena == 0xE0)
                             {
                                 frmHome.SetLampOTPEna(true);
                             }
@@ -360,7 +360,7 @@ namespace WindowsFormsApplication_AirSet
                             }
                             if (frmHome.GetLampOTPEna())
                             {
-                                frmOTP.Reset_Config(Offtime, Ontime, Otp_level);
+                                frmOTP.Reset_Config(otp_high, otp_low, Otp_level);
                             }
                         }
                         else

@@ -122,18 +122,18 @@ namespace WindowsFormsApplication_AirSet
                         frmHome.SetDimOff_H(0.2);
                     }
 
-                    double CLO_Off_L = frmHome.GetDimOff_L();
-                    double CLO_Off_H = frmHome.GetDimOff_H();
-                    CLO_Off_L *= 100;
-                    CLO_Off_H *= 100;
-                    // Keeps the high cut-off at least 20 points above the low one, in percent.
+                    double DimOff_L = frmHome.GetDimOff_L();
+                    double DimOff_H = frmHome.GetDimOff_H();
+                    DimOff_L *= 100;
+                    DimOff_H *= 100;
+                    // Keeps the high cut-off at least 20 hundredths of a volt above the low one.
                     // Example: 0.5 and 0.6 become 50 and 60, so the high value is raised to 70 and
                     // 0.7 is pushed back to the form. This runs before the reply check, so the
                     // form is corrected even when no reply came.
-                    if (CLO_Off_L + 20 > CLO_Off_H)
+                    if (DimOff_L + 20 > DimOff_H)
                     {
-                        CLO_Off_H = CLO_Off_L + 20;
-                        frmHome.SetDimOff_H(CLO_Off_H / 100);
+                        DimOff_H = DimOff_L + 20;
+                        frmHome.SetDimOff_H(DimOff_H / 100);
                     }
 
                     // 取得 將寫入的 Iset 與 CLO 資訊
@@ -143,7 +143,7 @@ namespace WindowsFormsApplication_AirSet
                         if (nfc_v2_check_feedback(buf))
                         {
                             ushort Min_IoutRang, Max_IoutRang;
-                            ushort CLO_Off_H_U16, CLO_Off_L_U16;
+                            ushort DimOff_H_U16, DimOff_L_U16;
                             bool write_flash;
 
                             for (uint i = 0; i < 32; i++)
@@ -163,8 +163,8 @@ namespace WindowsFormsApplication_AirSet
                             frmHome.SetIoutRang(Min_IoutRang, Max_IoutRang);
 
                             // Rounded, as a percentage can land just under a whole number.
-                            CLO_Off_H_U16 = (ushort)Math.Round(CLO_Off_H);
-                            CLO_Off_L_U16 = (ushort)Math.Round(CLO_Off_L);
+                            DimOff_H_U16 = (ushort)Math.Round(DimOff_H);
+                            DimOff_L_U16 = (ushort)Math.Round(DimOff_L);
 
                             // temp starts as a copy of blocks 16-23, so only bytes 8-11 are edited
                             // and everything else goes back unchanged.
@@ -173,10 +173,10 @@ namespace WindowsFormsApplication_AirSet
                                 temp[i] = buf[i];
                             }
 
-                            temp[8] = (byte)((CLO_Off_H_U16 >> 8) & 0xFF);
-                            temp[9] = (byte)(CLO_Off_H_U16 & 0xFF);
-                            temp[10] = (byte)((CLO_Off_L_U16 >> 8) & 0xFF);
-                            temp[11] = (byte)(CLO_Off_L_U16 & 0xFF);
+                            temp[8] = (byte)((DimOff_H_U16 >> 8) & 0xFF);
+                            temp[9] = (byte)(DimOff_H_U16 & 0xFF);
+                            temp[10] = (byte)((DimOff_L_U16 >> 8) & 0xFF);
+                            temp[11] = (byte)(DimOff_L_U16 & 0xFF);
 
                             // Byte 31 holds a checksum over bytes 0-30. It is recomputed after
                             // every edit so the written area stays consistent.
@@ -230,16 +230,16 @@ namespace WindowsFormsApplication_AirSet
                     ushort IoutSetting = frmHome.GetIoutSet();
                     byte MidNightOffTim = frmTmr.GetMidNight();
                     byte TempDeratingBit = 0xFF;
-                    byte SearchModeNFC;
+                    byte DimModeNFC;
 
-                    SearchModeNFC = frmHome.GetDimModeNFC();
+                    DimModeNFC = frmHome.GetDimModeNFC();
 
                     // Time Schedule
-                    if (SearchModeNFC == 11)
+                    if (DimModeNFC == 11)
                     {
-                        SearchModeNFC = frmTmr.GetModeNFC();
+                        DimModeNFC = frmTmr.GetModeNFC();
 
-                        frmTmr.GetConfig(SearchModeNFC, ref TsDimLev, ref TsDimTim, ref TsSlewRate);
+                        frmTmr.GetConfig(DimModeNFC, ref TsDimLev, ref TsDimTim, ref TsSlewRate);
                         for (byte i = 0; i < 6; i++)
                         {
                             // Converts a percent level to the driver's 0-1024 scale, truncated: 50
@@ -251,7 +251,7 @@ namespace WindowsFormsApplication_AirSet
                             TsDimLev[i] = (ushort)tempDimLev;
                         }
 
-                        if (SearchModeNFC == 14)
+                        if (DimModeNFC == 14)
                         {
                             for (byte i = 0; i < 5; i++)
                             {
@@ -292,7 +292,7 @@ namespace WindowsFormsApplication_AirSet
                             temp_Index = 0;
                             temp[temp_Index++] = (byte)(IoutSetting >> 8);
                             temp[temp_Index++] = (byte)(IoutSetting);
-                            temp[temp_Index++] = SearchModeNFC;
+                            temp[temp_Index++] = DimModeNFC;
                             temp[temp_Index++] = TempDeratingBit;
 
                             temp[temp_Index++] = (byte)(TsDimLev[0] >> 8);
@@ -326,7 +326,7 @@ namespace WindowsFormsApplication_AirSet
                             temp[temp_Index++] = (byte)(TsSlewRate >> 8);
                             temp[temp_Index++] = (byte)(TsSlewRate);
 
-                            if (SearchModeNFC == 15)
+                            if (DimModeNFC == 15)
                             {
                                 temp[temp_Index++] = MidNightOffTim;
                             }

@@ -171,32 +171,32 @@ namespace WindowsFormsApplication_AirSet
                     frmHome.SetDimOff_H(0.2);
                 }
         
-                double temp_l;
-                double temp_p;
+                double DimOff_L;
+                double DimOff_H;
 
-                temp_l = frmHome.GetDimOff_L();
-                temp_p = frmHome.GetDimOff_H();
-                temp_l *= 100;
-                temp_p *= 100;
+                DimOff_L = frmHome.GetDimOff_L();
+                DimOff_H = frmHome.GetDimOff_H();
+                DimOff_L *= 100;
+                DimOff_H *= 100;
                 // Values are in hundredths here, and the high point is kept at least 20 above the
                 // low point. Example: L 0.5 and H 0.6 give 50 and 60, so H becomes 70, which is
                 // 0.7.
-                if ((temp_l + 20) > temp_p)
+                if ((DimOff_L + 20) > DimOff_H)
                 {
-                    temp_p = (temp_l + 20);
-                    frmHome.SetDimOff_H(temp_p/100);
+                    DimOff_H = (DimOff_L + 20);
+                    frmHome.SetDimOff_H(DimOff_H/100);
                 }
 
                 if (AirSet.ReadBlock(16))
                 {
                     if (CrcCheck.GetChecksum(AirSet.g_aryAnswer, 0, 32) == 0)
                     {
-                        ushort MyShort;
-                        ushort temp2;
+                        ushort DimOff_H_U16;
+                        ushort DimOff_L_U16;
                         bool MyBool;
                         // Rounded, as a product can land just below a whole number.
-                        MyShort = (ushort)Math.Round(temp_p);
-                        temp2 =(ushort)Math.Round(temp_l);
+                        DimOff_H_U16 = (ushort)Math.Round(DimOff_H);
+                        DimOff_L_U16 =(ushort)Math.Round(DimOff_L);
                         // The whole block is copied from the tag so that only bytes 8 to 11
                         // differ. Byte 31 is then recomputed over bytes 0 to 30.
                         for (byte j = 0; j < 32; j++)
@@ -206,10 +206,10 @@ namespace WindowsFormsApplication_AirSet
                         }
                         // Big-endian layout: the high point goes in bytes 8 and 9, the low point
                         // in bytes 10 and 11.
-                        temp[8] = (byte)((UInt16)MyShort >> 8);
-                        temp[9] = (byte)MyShort;
-                        temp[10] = (byte)((UInt16)temp2 >> 8);
-                        temp[11] = (byte)temp2;
+                        temp[8] = (byte)(DimOff_H_U16 >> 8);
+                        temp[9] = (byte)DimOff_H_U16;
+                        temp[10] = (byte)(DimOff_L_U16 >> 8);
+                        temp[11] = (byte)DimOff_L_U16;
                         temp[31] = CrcCheck.GetChecksum(temp, 0, 31);
                         MyBool = false;
                         // Only the patched bytes need comparing, because every other byte was
