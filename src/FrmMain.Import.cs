@@ -22,26 +22,26 @@ namespace WindowsFormsApplication_AirSet
                 // With no resolver, loading does not fetch any external DTD or external entity the
                 // file may refer to.
                 xmlDoc.XmlResolver = null;
-                bool blRmv = false;
+                bool xml_loaded = false;
                 try
                 {
                     xmlDoc.Load(openFileDialog.FileName);
                     // The flag is set only after Load returns, so a parse error or an unreadable
                     // file leaves it false.
-                    blRmv = true;
+                    xml_loaded = true;
                 }
                 catch
                 {
                     // Only the status text changes on a failed load; every screen keeps the values
                     // it had before.
                     label_STATUS.Text = str_Err2;
-                    blRmv = false;
+                    xml_loaded = false;
                 }
                 finally
                 {
-                    // The finally block runs after both the success and the failure path, so blRmv
-                    // is what keeps a failed load from touching the screens.
-                    if (blRmv)
+                    // The finally block runs after both the success and the failure path, so
+                    // xml_loaded is what keeps a failed load from touching the screens.
+                    if (xml_loaded)
                     {
                         XmlNode node = null;
                         // The XmlNodeList indexer returns null when no element has this tag, so
@@ -491,11 +491,11 @@ namespace WindowsFormsApplication_AirSet
                                 // the elements may appear in any order.
                                 XmlNodeList nodeList = xmlDoc.GetElementsByTagName("cloNum");
                                 // Fourteen curve points are read. cloNum runs from 1 to 14, with
-                                // the first sibling as the str_Temp entry and the second as the
-                                // str_Lumen entry. Numbers outside that range are ignored, and a
+                                // the first sibling as the str_CloLev entry and the second as the
+                                // str_CloHrs entry. Numbers outside that range are ignored, and a
                                 // repeated number overwrites the earlier one.
-                                string[] str_Temp = new string[14];
-                                string[] str_Lumen = new string[14];
+                                string[] str_CloLev = new string[14];
+                                string[] str_CloHrs = new string[14];
                                 foreach (XmlNode nodeNeed in nodeList)
                                 {
                                     try
@@ -507,8 +507,8 @@ namespace WindowsFormsApplication_AirSet
                                         // 0 to 13.
                                         if (iy >= 1 && iy <= 14)
                                         {
-                                            str_Temp[iy - 1] = nodeNeed.NextSibling.InnerXml;
-                                            str_Lumen[iy - 1] = nodeNeed.NextSibling.NextSibling.InnerXml;
+                                            str_CloLev[iy - 1] = nodeNeed.NextSibling.InnerXml;
+                                            str_CloHrs[iy - 1] = nodeNeed.NextSibling.NextSibling.InnerXml;
                                         }
                                     }
                                     catch
@@ -530,63 +530,63 @@ namespace WindowsFormsApplication_AirSet
                                                     {
                                                         switch (tTmpDim.Name)
                                                         {
-                                                            // CLO_C controls are filled from str_Temp and CLO_T
-                                                            // controls from str_Lumen, by matching position.
-                                                            // Unfilled points convert from null to 0.
+                                                            // CLO_C controls are filled from str_CloLev and
+                                                            // CLO_T controls from str_CloHrs, by matching
+                                                            // position. Unfilled points convert from null to 0.
                                                             case "CLO_C01":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[0]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[0]); break;
                                                             case "CLO_C02":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[1]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[1]); break;
                                                             case "CLO_C03":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[2]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[2]); break;
                                                             case "CLO_C04":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[3]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[3]); break;
                                                             case "CLO_C05":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[4]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[4]); break;
                                                             case "CLO_C06":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[5]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[5]); break;
                                                             case "CLO_C07":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[6]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[6]); break;
                                                             case "CLO_C08":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[7]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[7]); break;
                                                             case "CLO_C09":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[8]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[8]); break;
                                                             case "CLO_C10":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[9]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[9]); break;
                                                             case "CLO_C11":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[10]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[10]); break;
                                                             case "CLO_C12":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[11]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[11]); break;
                                                             case "CLO_C13":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[12]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[12]); break;
                                                             case "CLO_C14":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Temp[13]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloLev[13]); break;
                                                             case "CLO_T01":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[0]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[0]); break;
                                                             case "CLO_T02":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[1]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[1]); break;
                                                             case "CLO_T03":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[2]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[2]); break;
                                                             case "CLO_T04":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[3]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[3]); break;
                                                             case "CLO_T05":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[4]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[4]); break;
                                                             case "CLO_T06":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[5]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[5]); break;
                                                             case "CLO_T07":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[6]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[6]); break;
                                                             case "CLO_T08":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[7]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[7]); break;
                                                             case "CLO_T09":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[8]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[8]); break;
                                                             case "CLO_T10":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[9]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[9]); break;
                                                             case "CLO_T11":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[10]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[10]); break;
                                                             case "CLO_T12":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[11]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[11]); break;
                                                             case "CLO_T13":
-                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_Lumen[12]); break;
+                                                                ((NumericUpDown)tTmpDim).Value = Convert.ToDecimal(str_CloHrs[12]); break;
                                                             default:
 
                                                                 break;
