@@ -590,8 +590,8 @@ namespace WindowsFormsApplication_AirSet
                 // Firm Revision - Block 96
                 if (AirSet.ReadBlock(96) == true)
                 {
-                    byte fr1 = (byte)(AirSet.g_aryAnswer[0]);
-                    byte fr2 = (byte)(AirSet.g_aryAnswer[1]);
+                    byte fr1 = AirSet.g_aryAnswer[0];
+                    byte fr2 = AirSet.g_aryAnswer[1];
                     string revision = fr1.ToString() + "." + fr2.ToString();
                     frmHome.SetFwRevision(revision);
                 }
@@ -728,7 +728,7 @@ namespace WindowsFormsApplication_AirSet
                         // with the off value kept at or below the on value.
                         OTP_on_max = (ushort)(ReadWordFromBuffer(6) / 10);
                         OTP_off_max = (ushort)(ReadWordFromBuffer(4) / 10);
-                        OTP_off_hysteresis = (byte)(AirSet.g_aryAnswer[17]);
+                        OTP_off_hysteresis = AirSet.g_aryAnswer[17];
 
                         // OTP number limitation
                         if (OTP_on_max > 1600) OTP_on_max = 1600;

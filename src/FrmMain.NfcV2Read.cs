@@ -151,23 +151,23 @@ namespace WindowsFormsApplication_AirSet
                             }
                             // Output current range: bytes 0-1 are the low limit and bytes 2-3 the
                             // high limit, both big-endian.
-                            UInt16 iL1 = Buffer[0];
-                            iL1 <<= 8;
-                            iL1 += Buffer[1];
-                            UInt16 iH1 = Buffer[2];
-                            iH1 <<= 8;
-                            iH1 += Buffer[3];
-                            frmHome.SetIoutRang(iL1, iH1);
+                            UInt16 il = Buffer[0];
+                            il <<= 8;
+                            il += Buffer[1];
+                            UInt16 ih = Buffer[2];
+                            ih <<= 8;
+                            ih += Buffer[3];
+                            frmHome.SetIoutRang(il, ih);
 
                             // Bytes 8-9 feed the high dim-off value and bytes 10-11 the low one.
                             // Both are hundredths: 0x012C = 300 gives 3.00.
-                            UInt16 iAccL = (UInt16)((Buffer[8] << 8) + Buffer[9]);
+                            UInt16 dim_high = (UInt16)((Buffer[8] << 8) + Buffer[9]);
 
                             double dblVoffL_DimLev = (UInt16)((Buffer[10] << 8) + Buffer[11]);
                             dblVoffL_DimLev /= 100.000;
                             frmHome.SetDimOff_L(dblVoffL_DimLev);
 
-                            dblVoffL_DimLev = (UInt16)iAccL;
+                            dblVoffL_DimLev = dim_high;
                             dblVoffL_DimLev /= 100.000;
                             frmHome.SetDimOff_H(dblVoffL_DimLev);
                         }
@@ -200,20 +200,20 @@ namespace WindowsFormsApplication_AirSet
                             {
                                 Buffer[i1] = Buffer[i1 + 4];
                             }
-                            UInt16 iL1 = Buffer[0];
-                            iL1 <<= 8;
-                            iL1 += Buffer[1];
-                            byte bL1 = (byte)Buffer[2];
+                            UInt16 xIout = Buffer[0];
+                            xIout <<= 8;
+                            xIout += Buffer[1];
+                            byte bDimMode = Buffer[2];
                             /*-----Read Current Level from EEPROM-----*/
-                            frmHome.SetIoutRead(iL1);
-                            frmHome.ResetIoutSet(iL1);
+                            frmHome.SetIoutRead(xIout);
+                            frmHome.ResetIoutSet(xIout);
                             /*-----Set dimming mode-----*/
-                            frmHome.SetDimModeNFC(bL1);
-                            frmTmr.SetModeNFC(bL1);
+                            frmHome.SetDimModeNFC(bDimMode);
+                            frmTmr.SetModeNFC(bDimMode);
 
                             // Only modes 0x0B, 0x0E and 0x0F load a profile. Other modes leave
                             // TsDimLev, TsDimTim, TsSlewRate and frmTmr's config unchanged.
-                            switch (bL1)
+                            switch (bDimMode)
                             {
                                 case 0x0B:
                                 case 0x0E:
@@ -256,7 +256,7 @@ namespace WindowsFormsApplication_AirSet
                                         }
                                     }
                                     // Only mode 0x0E multiplies times by 100, so 5 becomes 500.
-                                    if (0x0E == bL1)
+                                    if (0x0E == bDimMode)
                                     {
                                         for (byte i1 = 0; 5 > i1; ++i1)
                                         {
@@ -265,7 +265,7 @@ namespace WindowsFormsApplication_AirSet
                                             TsDimTim[i1] = (ushort)dblTim;
                                         }
                                     }
-                                    frmTmr.SetConfig(bL1, TsDimLev, TsDimTim, TsSlewRate);
+                                    frmTmr.SetConfig(bDimMode, TsDimLev, TsDimTim, TsSlewRate);
                                     frmTmr.SetMidNight(Buffer[28]);
                                     break;
                                 default:
@@ -309,9 +309,9 @@ namespace WindowsFormsApplication_AirSet
 
                             // Temperatures are big-endian and divided by 10 with integer division:
                             // 16000 becomes 1600 (0x640), which is the upper limit.
-                            otp_low = (UInt16)(((UInt16)Buffer[4] << 8) + Buffer[5]);
+                            otp_low = (UInt16)((Buffer[4] << 8) + Buffer[5]);
                             otp_low /= 10;
-                            otp_high = (UInt16)(((UInt16)Buffer[6] << 8) + Buffer[7]);
+                            otp_high = (UInt16)((Buffer[6] << 8) + Buffer[7]);
                             otp_high /= 10;
                             Otp_level = Buffer[17];
                             byte otp_ena = Buffer[18];
@@ -563,7 +563,7 @@ namespace WindowsFormsApplication_AirSet
                                 }
                                 else
                                 {
-                                    PwrOnNfc = (UInt16)Buffer[4]; ;
+                                    PwrOnNfc = Buffer[4];
                                     PwrOnNfc <<= 8;
                                     PwrOnNfc += Buffer[5];
                                 }
@@ -615,7 +615,7 @@ namespace WindowsFormsApplication_AirSet
                                 }
                                 else
                                 {
-                                    Pwr_On_Time_NFC = (byte)Buffer[6];
+                                    Pwr_On_Time_NFC = Buffer[6];
                                     // A third byte of 0xFF is treated as 0 before the two copies
                                     // are compared.
                                     if (Pwr_On_Time_NFC == 0xFF)
@@ -631,7 +631,7 @@ namespace WindowsFormsApplication_AirSet
                                 }
                                 else
                                 {
-                                    Pwr_On_Time_AGC = (byte)Buffer[10];
+                                    Pwr_On_Time_AGC = Buffer[10];
                                     if (Pwr_On_Time_AGC == 0xFF)
                                     {
                                         Pwr_On_Time_AGC = 0;
