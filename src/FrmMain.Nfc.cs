@@ -81,17 +81,14 @@ namespace WindowsFormsApplication_AirSet
 
         private void nfc_v2_InitComm(string comm)
         {
-            string br = "115200";
-            string cs = comm;
-
             // All exceptions are swallowed, so callers must check serialPort1.IsOpen before
             // writing.
             try
             {
                 // 发送串口启动参数设置
                 serialPort1.Close();
-                this.serialPort1.PortName = cs;
-                this.serialPort1.BaudRate = Convert.ToInt32(br, 10);
+                this.serialPort1.PortName = comm;
+                this.serialPort1.BaudRate = 115200;
                 this.serialPort1.Parity = Parity.None;
                 this.serialPort1.StopBits = StopBits.One;
                 this.serialPort1.DataBits = 8;
@@ -149,8 +146,7 @@ namespace WindowsFormsApplication_AirSet
             int len;
             byte idx;
 
-            uint bc = block_cnt;
-            len = (int)(bc * 4);
+            len = block_cnt * 4;
 
             txbuf[0] = 0x3A;
             txbuf[1] = 0x32;
@@ -309,10 +305,9 @@ namespace WindowsFormsApplication_AirSet
             byte[] txbuf = new byte[64];
             byte idx;
 
-            string s1 = profile_name;
             // Encoding.Default is the machine's ANSI code page, so the same name can give
             // different bytes on different systems.
-            byte[] b1 = System.Text.Encoding.Default.GetBytes(s1);
+            byte[] b1 = System.Text.Encoding.Default.GetBytes(profile_name);
 
             int bs = b1.Length;
             // Longer names are cut at 32 bytes, possibly inside a multibyte character. Shorter

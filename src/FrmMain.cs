@@ -648,7 +648,6 @@ namespace WindowsFormsApplication_AirSet
 
         public void InitSelDev()
         {
-            _ = IntPtr.Zero;
             ushort length = 0;
             ushort type = 0;
 
