@@ -1,7 +1,6 @@
 namespace WindowsFormsApplication_AirSet
 {
     using System;
-    using System.Collections.Generic;
     using System.Drawing;
     using System.Windows.Forms;
 

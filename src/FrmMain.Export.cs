@@ -1,14 +1,8 @@
 using System;
 
-using Microsoft.Win32;
 using System.Windows.Forms;
 
-using System.Threading;
-using System.Net.NetworkInformation;
-using System.Timers;
-using System.Resources;
 using System.Xml;
-using System.Runtime.Remoting.Messaging;
 using Telerik.WinControls.UI;
 
 namespace WindowsFormsApplication_AirSet

@@ -1,12 +1,7 @@
 using System;
 using System.IO.Ports;
-using System.Drawing;
 using System.Windows.Forms;
-using Telerik.WinControls;
-using Telerik.WinControls.UI;
 
-using NFC_FUNC;
-using CheckSum;
 
 namespace WindowsFormsApplication_AirSet
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO.Ports;
-using System.Linq;
 using System.Windows.Forms;
 
 namespace WindowsFormsApplication_AirSet

@@ -1,14 +1,5 @@
 using System;
-using System.Drawing;
-using System.Drawing.Drawing2D;
-using System.IO.Ports;
 using System.Windows.Forms;
-using System.Net.Sockets;
-using Microsoft.Win32;
-using Telerik.WinControls.Themes;
-using Telerik.WinControls;
-using CheckSum;
-using Telerik.WinControls.UI;
 
 namespace WindowsFormsApplication_AirSet
 {

@@ -1,13 +1,5 @@
 using System;
-using System.Linq;
-using System.Data;
 using System.Windows.Forms;
-using Telerik.WinControls;
-using Telerik.WinControls.UI;
-using Telerik.WinControls.UI.Export;
-using System.Windows.Forms.DataVisualization.Charting;
-using CheckSum;
-using NFC_FUNC;
 
 namespace WindowsFormsApplication_AirSet
 {

@@ -1,14 +1,8 @@
 using System;
 using System.Windows.Forms;
-using Telerik.WinControls.UI;
-using System.IO.Ports;
 
-using System.Net.Sockets;
-using System.Net.NetworkInformation;
 
-using System.Threading;
 
-using Telerik.WinControls;
 
 
 namespace WindowsFormsApplication_AirSet

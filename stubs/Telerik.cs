@@ -1,5 +1,5 @@
 // Stand-in for the Telerik UI for WinForms controls (not served by any registry here): the two
-// controls the forms use, on top of the plain WinForms ones, and the namespaces the code names.
+// controls the forms use, on top of the plain WinForms ones.
 namespace Telerik.WinControls.UI
 {
     public class RadToggleSwitch : System.Windows.Forms.CheckBox
@@ -20,7 +20,3 @@ namespace Telerik.WinControls.UI
         }
     }
 }
-
-namespace Telerik.WinControls.UI.Export { }
-
-namespace Telerik.WinControls.Themes { }
