@@ -161,7 +161,7 @@ namespace WindowsFormsApplication_AirSet
                  // Append order sets the file layout and differs from creation order: dimOff and
                  // dimOff_H come before dimMod, and otpMod before cloMod. All seven are appended
                  // even when empty, so the first cfg always has seven children.
-                 xmlelem1.AppendChild(xmlelem2); ;
+                 xmlelem1.AppendChild(xmlelem2);
                  xmlelem1.AppendChild(xmlelem3);
                  xmlelem1.AppendChild(xmlelem5);
                  xmlelem1.AppendChild(xmlelem6);

@@ -662,7 +662,7 @@ namespace WindowsFormsApplication_AirSet
                             for (byte i = 0; i < 6; i++)
                             {
                                 double tmp_DIM;
-                                tmp_DIM = (double)(TsDimLev[i]);
+                                tmp_DIM = TsDimLev[i];
                                 // Raw levels use a 0..1024 scale and are turned into percent.
                                 // Math.Round rounds halves to even, so raw 128 gives 12.5 and
                                 // becomes 12. Raw 700 gives 68.36 and becomes 68.
@@ -679,7 +679,7 @@ namespace WindowsFormsApplication_AirSet
                                 for (byte i = 0; i < 5; i++)
                                 {
                                     double tmp_TIM;
-                                    tmp_TIM = (double)(TsDimTim[i]);
+                                    tmp_TIM = TsDimTim[i];
                                     tmp_TIM *= 100;
                                     TsDimTim[i] = (ushort)(tmp_TIM);
                                 }
@@ -823,7 +823,7 @@ namespace WindowsFormsApplication_AirSet
                     {
                         double tmpLev;
                         tmpLev = (double)(CLO_DimLev[i]);
-                        tmpLev = (double)(tmpLev * 100 / 1024);
+                        tmpLev = tmpLev * 100 / 1024;
 
                         // Every non-whole percentage is rounded up to the next half step. A
                         // fraction above 0.5 goes to the next whole number, and any other nonzero
@@ -941,11 +941,11 @@ namespace WindowsFormsApplication_AirSet
 
                         if (HalfHourBlock1 > HalfHourBlock2)
                         {
-                            PowerHour = (decimal)HalfHourBlock1;
+                            PowerHour = HalfHourBlock1;
                         }
                         else
                         {
-                            PowerHour = (decimal)HalfHourBlock2;
+                            PowerHour = HalfHourBlock2;
                         }
                     }
 

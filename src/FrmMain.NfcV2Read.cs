@@ -244,7 +244,7 @@ namespace WindowsFormsApplication_AirSet
                                         // Levels are converted to percent with 1024 as 100 %: 512
                                         // gives 50. Math.Round rounds exact halves to even by
                                         // default.
-                                        double dblLev = (double)TsDimLev[i1];
+                                        double dblLev = TsDimLev[i1];
                                         dblLev *= 100.000;
                                         dblLev /= 1024.00;
                                         TsDimLev[i1] = (ushort)Math.Round(dblLev);
@@ -258,7 +258,7 @@ namespace WindowsFormsApplication_AirSet
                                     {
                                         for (byte i1 = 0; 5 > i1; ++i1)
                                         {
-                                            double dblTim = (double)TsDimTim[i1];
+                                            double dblTim = TsDimTim[i1];
                                             dblTim *= 100.00;
                                             TsDimTim[i1] = (ushort)dblTim;
                                         }
@@ -602,7 +602,7 @@ namespace WindowsFormsApplication_AirSet
                             // value.
                             if (Buffer[8] == 0xFF && Buffer[9] == 0xFF && (Buffer[10] == Buffer[11]))
                             {
-                                Pwr_On_Time_Debt = (decimal)Buffer[10];
+                                Pwr_On_Time_Debt = Buffer[10];
                             }
                             else
                             {
@@ -637,11 +637,11 @@ namespace WindowsFormsApplication_AirSet
                                 }
                                 if (Pwr_On_Time_NFC > Pwr_On_Time_AGC)
                                 {
-                                    Pwr_On_Time_Debt = (decimal)Pwr_On_Time_NFC;
+                                    Pwr_On_Time_Debt = Pwr_On_Time_NFC;
                                 }
                                 else
                                 {
-                                    Pwr_On_Time_Debt = (decimal)Pwr_On_Time_AGC;
+                                    Pwr_On_Time_Debt = Pwr_On_Time_AGC;
                                 }
                             }
                             // Halved as a decimal, so odd values keep the half: 7 becomes 3.5.

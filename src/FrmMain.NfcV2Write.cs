@@ -523,8 +523,8 @@ namespace WindowsFormsApplication_AirSet
                             // Same percent-to-1024 scaling as the schedule, kept in decimal here
                             // and truncated only when cast to ushort at write time: 75 gives 768.
                             decimal TempDimLev = CLO_DimLev[i];
-                            TempDimLev *= new decimal(1024);
-                            TempDimLev /= new decimal(100);
+                            TempDimLev *= 1024;
+                            TempDimLev /= 100;
                             CLO_DimLev[i] = TempDimLev;
                         }
 

@@ -268,8 +268,8 @@ namespace WindowsFormsApplication_AirSet
                         my_temp = TsDimLev[j];
                         // Percent is scaled to a full scale of 1024. Example: 50 gives 512 and 100
                         // gives 1024; fractions are truncated by the ushort cast.
-                        my_temp *= (Double)(1024);
-                        my_temp /= (Double)(100);
+                        my_temp *= 1024;
+                        my_temp /= 100;
                         TsDimLev[j] = (ushort)my_temp;
                     }
                     if (MyByte == 14)
@@ -280,7 +280,7 @@ namespace WindowsFormsApplication_AirSet
 
                             my_temp = TsDimTim[j];
                             // Only mode 14 stores times divided by 100. Example: 3600 becomes 36.
-                            my_temp /= (Double)(100);
+                            my_temp /= 100;
                             TsDimTim[j] = (ushort)my_temp;
                         }
                     }
@@ -487,8 +487,8 @@ namespace WindowsFormsApplication_AirSet
                         decimal my_temp;
 
                         my_temp = CLO_DimLev[j];
-                        my_temp *= (decimal)(1024);
-                        my_temp /= (decimal)(100);
+                        my_temp *= 1024;
+                        my_temp /= 100;
                         CLO_DimLev[j] = my_temp;
                     }
                     for (byte j = 1; j < 13; j++)
