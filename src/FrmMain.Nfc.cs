@@ -605,14 +605,14 @@ namespace WindowsFormsApplication_AirSet
                         dim_low = ReadWordFromBuffer(10);
                         // The words at offsets 8 and 10 are stored in hundredths, so 250 becomes
                         // 2.5.
-                        double xI = dim_low;
-                        xI = xI / 100;
-                        frmHome.SetDimOff_L(xI);
+                        double dim_volt = dim_low;
+                        dim_volt = dim_volt / 100;
+                        frmHome.SetDimOff_L(dim_volt);
 
                         dim_high = ReadWordFromBuffer(8);
-                        xI = dim_high;
-                        xI = xI / 100;
-                        frmHome.SetDimOff_H(xI);
+                        dim_volt = dim_high;
+                        dim_volt = dim_volt / 100;
+                        frmHome.SetDimOff_H(dim_volt);
                     }
                     else
                     {
@@ -757,12 +757,12 @@ namespace WindowsFormsApplication_AirSet
                 }
 
                 // CLO Setting - Block 48 & Block 56
-                byte tmpbuf = 0;
+                byte clo_blocks_read = 0;
                 if (AirSet.ReadBlock(48) == true)
                 {
                     if (CrcCheck.GetChecksum(AirSet.g_aryAnswer, 0, 32) == 0)
                     {
-                        tmpbuf++;
+                        clo_blocks_read++;
 
                         // Only 0xE0 in byte 30 enables CLO. If block 48 fails its checksum, the
                         // enable state stays as before, and block 56 is read against that old
@@ -797,7 +797,7 @@ namespace WindowsFormsApplication_AirSet
                 {
                     if (CrcCheck.GetChecksum(AirSet.g_aryAnswer, 0, 32) == 0)
                     {
-                        tmpbuf++;
+                        clo_blocks_read++;
 
                         if (frmHome.GetCLOEna() == true)
                         {
@@ -814,10 +814,10 @@ namespace WindowsFormsApplication_AirSet
                     is_error = true;
                 }
 
-                // tmpbuf counts how many of blocks 48 and 56 passed the checksum. The table is
-                // converted and handed to frmCLO only when both did, so a half-read table never
-                // reaches it.
-                if ((tmpbuf > 1) && (frmHome.GetCLOEna() == true))
+                // clo_blocks_read counts how many of blocks 48 and 56 passed the checksum. The
+                // table is converted and handed to frmCLO only when both did, so a half-read table
+                // never reaches it.
+                if ((clo_blocks_read > 1) && (frmHome.GetCLOEna() == true))
                 {
                     for (byte i = 0; i < 14; i++)
                     {
