@@ -1,7 +1,5 @@
 using System;
-
 using System.Windows.Forms;
-
 using System.Xml;
 using Telerik.WinControls.UI;
 

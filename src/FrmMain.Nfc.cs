@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Windows.Forms;
 
-
 namespace WindowsFormsApplication_AirSet
 {
     public partial class FrmMain : Form

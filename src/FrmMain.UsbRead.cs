@@ -1,10 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-
-
-
-
 namespace WindowsFormsApplication_AirSet
 {
     public partial class FrmMain : Form
